@@ -55,8 +55,8 @@ public class PlatformVersionHelper : IPlatformVersionServices
         {
             // Setting key 0 holds the maintenance flag; a missing row or any text bool.TryParse
             // rejects counts as off.
-            CustomSetting? timeFlag = _customSettingRepository.Query().AsNoTracking().FirstOrDefault(x => x.Key == 0);
-            return timeFlag is not null && bool.TryParse(timeFlag.Value, out var maintenanceFlag) && maintenanceFlag;
+            CustomSetting? maintenanceSetting = _customSettingRepository.Query().AsNoTracking().FirstOrDefault(x => x.Key == 0);
+            return maintenanceSetting is not null && bool.TryParse(maintenanceSetting.Value, out var maintenanceFlag) && maintenanceFlag;
         }
         
     }
